@@ -339,6 +339,10 @@ namespace Allador.Windows.Controls.Db
 		{
 			base.OnPaint(e);
 
+			// Mono calls OnPaint without UserPaint too: there the native drawing stays.
+			if(!GetStyle(ControlStyles.UserPaint))
+				return;
+
 			ComboBoxRenderer.DrawTextBox(e.Graphics, ClientRectangle, this.Text, this.Font, 
 				this.Enabled ? ComboBoxState.Normal : ComboBoxState.Disabled);
 

@@ -81,6 +81,11 @@ namespace Allador.Data.Common
 			return Convert.ToString( m_Value, CultureInfo.CurrentCulture );
 		}
 
+		public override string ToString()
+		{
+			return GetString();
+		}
+
 		/// <summary>
 		/// string.Format( sFormat, Value ); a null format gives GetString().
 		/// </summary>
