@@ -1,7 +1,5 @@
 using System;
 using System.Drawing;
-using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Allador.Data.Common;
 using Xunit;
@@ -28,31 +26,9 @@ namespace Allador.Windows.Controls.Db.Tests
 
 		private static readonly DateTime s_Day = new DateTime( 2026, 3, 15 );
 
-		private static void Raise( Control control, string sMethod, EventArgs e )
+		private static MonthCalendar Calendar( MonthCalendarDlg dlg )
 		{
-			control.GetType().GetMethod( sMethod, BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( control, new object[] { e } );
-		}
-
-		/// <summary>
-		/// Runs open, which shows a MonthCalendarDlg, and hands the dialog and its calendar to
-		/// answer once it is up; assertions belong after this call.
-		/// </summary>
-		private static void WhileShown( Action open, Action<MonthCalendarDlg, MonthCalendar> answer )
-		{
-			using( Timer timer = new Timer { Interval = 50 } )
-			{
-				timer.Tick += delegate
-				{
-					MonthCalendarDlg dlg = Application.OpenForms.OfType<MonthCalendarDlg>().FirstOrDefault();
-					if( dlg != null && dlg.Visible )
-					{
-						timer.Stop();
-						answer( dlg, (MonthCalendar) dlg.Controls[0] );
-					}
-				};
-				timer.Start();
-				open();
-			}
+			return (MonthCalendar) dlg.Controls[0];
 		}
 
 		/// <summary>
@@ -68,8 +44,8 @@ namespace Allador.Windows.Controls.Db.Tests
 					if( hit.HitArea == MonthCalendar.HitArea.Date && hit.Time.Date == day )
 					{
 						MouseEventArgs e = new MouseEventArgs( MouseButtons.Left, 1, x, y, 0 );
-						Raise( calendar, "OnMouseDown", e );
-						Raise( calendar, "OnMouseUp", e );
+						CTestHelper.Raise( calendar, "OnMouseDown", e );
+						CTestHelper.Raise( calendar, "OnMouseUp", e );
 						return;
 					}
 				}
@@ -162,8 +138,9 @@ namespace Allador.Windows.Controls.Db.Tests
 				DateTime selection = DateTime.MinValue, minDate = DateTime.MinValue, maxDate = DateTime.MinValue;
 				int nTop = 0;
 
-				WhileShown( control.ShowEditorButton.PerformClick, ( dlg, calendar ) =>
+				CTestHelper.WhileShown<MonthCalendarDlg>( control.ShowEditorButton.PerformClick, dlg =>
 				{
+					MonthCalendar calendar = Calendar( dlg );
 					selection = calendar.SelectionStart;
 					minDate = calendar.MinDate;
 					maxDate = calendar.MaxDate;
@@ -177,7 +154,7 @@ namespace Allador.Windows.Controls.Db.Tests
 				Assert.Equal( s_Day.AddDays( 2 ).ToShortDateString(), control.Text );
 				Assert.Equal( 1, nDateEdited );
 
-				WhileShown( control.ShowEditorButton.PerformClick, ( dlg, calendar ) => Raise( calendar, "OnKeyDown", new KeyEventArgs( Keys.Escape ) ) );
+				CTestHelper.WhileShown<MonthCalendarDlg>( control.ShowEditorButton.PerformClick, dlg => CTestHelper.Raise( Calendar( dlg ), "OnKeyDown", new KeyEventArgs( Keys.Escape ) ) );
 				Assert.Equal( s_Day.AddDays( 2 ).ToShortDateString(), control.Text );
 				Assert.Equal( 1, nDateEdited );
 			}
@@ -192,8 +169,9 @@ namespace Allador.Windows.Controls.Db.Tests
 				DateTime selection = DateTime.MinValue, minDate = DateTime.MinValue, maxDate = DateTime.MinValue;
 				DialogResult result = DialogResult.None;
 
-				WhileShown( () => result = dlg.ShowDialog(), ( shown, calendar ) =>
+				CTestHelper.WhileShown<MonthCalendarDlg>( () => result = dlg.ShowDialog(), shown =>
 				{
+					MonthCalendar calendar = Calendar( shown );
 					selection = calendar.SelectionStart;
 					minDate = calendar.MinDate;
 					maxDate = calendar.MaxDate;
@@ -211,8 +189,8 @@ namespace Allador.Windows.Controls.Db.Tests
 				using( MonthCalendarDlg dlg = new MonthCalendarDlg() )
 				{
 					DialogResult result = DialogResult.None;
-					WhileShown( () => result = dlg.ShowDialog(), ( shown, calendar ) =>
-						Raise( calendar, e is KeyEventArgs ? "OnKeyDown" : "OnMouseUp", e ) );
+					CTestHelper.WhileShown<MonthCalendarDlg>( () => result = dlg.ShowDialog(), shown =>
+						CTestHelper.Raise( Calendar( shown ), e is KeyEventArgs ? "OnKeyDown" : "OnMouseUp", e ) );
 					Assert.Equal( DialogResult.Cancel, result );
 				}
 			}

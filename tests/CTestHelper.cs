@@ -1,4 +1,6 @@
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Allador.Data.Common;
@@ -34,6 +36,36 @@ namespace Allador.Windows.Controls.Db.Tests
 			form.Show();
 			Application.DoEvents();
 			return form;
+		}
+
+		/// <summary>
+		/// Calls a control's protected handler, as Windows Forms does on input.
+		/// </summary>
+		public static void Raise( Control control, string sMethod, object e )
+		{
+			control.GetType().GetMethod( sMethod, BindingFlags.NonPublic | BindingFlags.Instance ).Invoke( control, new object[] { e } );
+		}
+
+		/// <summary>
+		/// Runs open, which shows a modal T, and hands the form to answer once it is up;
+		/// assertions belong after this call.
+		/// </summary>
+		public static void WhileShown<T>( System.Action open, System.Action<T> answer ) where T : Form
+		{
+			using( Timer timer = new Timer { Interval = 50 } )
+			{
+				timer.Tick += delegate
+				{
+					T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+					if( form != null && form.Visible )
+					{
+						timer.Stop();
+						answer( form );
+					}
+				};
+				timer.Start();
+				open();
+			}
 		}
 
 		/// <summary>
