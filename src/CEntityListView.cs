@@ -53,6 +53,12 @@ namespace Allador.Windows.Controls.Db
 
 			foreach( CColumnDescriptor descriptor in columnDescriptors )
 			{
+				// Rows are grouped by the descriptor whose flag is set.
+				if( descriptor is CColumnDescriptorEx && ( (CColumnDescriptorEx) descriptor ).GroupByColumn )
+				{
+					GroupBy( Array.IndexOf( columnDescriptors, descriptor ) );
+				}
+
 				if( !descriptor.IsKey )
 				{
 					ColumnHeader columnHeader = new ColumnHeader();
