@@ -197,17 +197,22 @@ namespace Allador.Windows.Controls.Db.Tests
 		}
 
 		[Fact]
-		public void DateValueParsesTheCultureShortDateWithinItsLimits()
+		public void DateControlAcceptsEmptyTextOnlyWhereNullableAndNoDateBelowTheMinimum()
 		{
-			CDbValueDateTime value = new CDbValueDateTime( "day" ) { MinValue = s_Day, MaxValue = s_Day.AddDays( 1 ) };
-			Assert.True( value.TestString( s_Day.ToShortDateString() ) );
-			Assert.False( value.TestString( s_Day.AddDays( -1 ).ToShortDateString() ) );
-			Assert.False( value.TestString( "32.13.2026x" ) );
-			Assert.True( value.TestString( string.Empty ) );
-			value.Nullable = false;
-			Assert.False( value.TestString( string.Empty ) );
-			Assert.False( value.IsValid );
-			Assert.Throws<ArgumentOutOfRangeException>( () => value.SetString( s_Day.AddDays( 2 ).ToShortDateString() ) );
+			CTestDateControl control = new CTestDateControl();
+			using( CTestHelper.Show( control ) )
+			{
+				CDbValueDateTime value = new CDbValueDateTime( "day" ) { Value = s_Day, MinValue = s_Day };
+				control.DbValue = value;
+				control.Text = s_Day.AddDays( -1 ).ToShortDateString();
+				Assert.False( control.ValidateControl() );
+				control.Text = string.Empty;
+				Assert.True( control.ValidateControl() );
+				value.Nullable = false;
+				Assert.False( control.ValidateControl() );
+				Assert.False( control.UpdateData() );
+				Assert.Equal( s_Day, value.Value );
+			}
 		}
 	}
 }

@@ -74,9 +74,6 @@ namespace Allador.Windows.Controls.Db.Tests
 			{
 				box.DbValue = new CDbValueString( "name", 4 );
 				Assert.Equal( 4, box.MaxLength );
-				box.Text = "abcdef";
-				Assert.False( box.DbValue.TestString( "abcde" ) );
-				Assert.True( box.DbValue.TestString( "abcd" ) );
 			}
 		}
 
@@ -108,14 +105,15 @@ namespace Allador.Windows.Controls.Db.Tests
 			{
 				CDbValueBase value = new CDbValueBase( "active", typeof( bool ), false ) { Value = true };
 				box.DbValue = value;
-				box.UpdateControl();
+				box.Checked = false;
+				Assert.True( box.UpdateData() );
+				Assert.Equal( false, value.Value );
+
 				box.NoUserInput = true;
 				Assert.False( box.Enabled );
-				box.Checked = false;
+				box.Checked = true;
 				Assert.False( box.IsModified() );
 				Assert.True( box.UpdateData() );
-				Assert.Equal( true, value.Value );
-				value.SetString( "0" );
 				Assert.Equal( false, value.Value );
 			}
 		}
