@@ -62,19 +62,8 @@ namespace Allador.Windows.Controls
 			foreach( ListViewItem item in Items )
 			{
 				string sText = item.SubItems[nColumn].Text;
-				ListViewGroup group = null;
+				ListViewGroup group = Groups[sText] ?? Groups.Add( sText, sText );
 
-				foreach( ListViewGroup existing in Groups )
-				{
-					if( existing.Header == sText )
-					{
-						group = existing;
-					}
-				}
-				if( group == null )
-				{
-					group = Groups.Add( sText, sText );
-				}
 				group.Items.Add( item );
 			}
 			ShowGroups = true;
