@@ -269,6 +269,7 @@ namespace Allador.Windows.Controls.Db
 				if(SqlCommand != null && SqlCommand.Connection != null)
 				{
 					SqlCommand.Connection.Close();
+					SqlCommand.Dispose();
 				}
 			}
 			return bOk;
@@ -325,6 +326,13 @@ namespace Allador.Windows.Controls.Db
 				m_nArrowWidth, ClientRectangle.Height);
 		}
 
+		protected override void OnEnabledChanged(EventArgs e)
+		{
+			// Enabled already holds the new value when the colours are chosen.
+			base.OnEnabledChanged(e);
+			SetColors();
+		}
+
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize(e);
@@ -365,7 +373,7 @@ namespace Allador.Windows.Controls.Db
 										ClientRectangle.Height - 2
 									);
 				
-				e.Graphics.FillRectangle(new SolidBrush(SystemColors.Control), fillRect);
+				e.Graphics.FillRectangle(SystemBrushes.Control, fillRect);
 
 				DrawItemState	state = DrawItemState.Disabled;
 				Rectangle		box = new Rectangle(3, 3, ClientRectangle.Width - 5 - m_nArrowWidth, ClientRectangle.Height - 6);
@@ -398,18 +406,24 @@ namespace Allador.Windows.Controls.Db
 		{
 			if ((state & DrawItemState.Selected) == DrawItemState.Selected)
 			{
-				graphics.FillRectangle(new SolidBrush(SystemColors.MenuHighlight), bounds);
+				graphics.FillRectangle(SystemBrushes.MenuHighlight, bounds);
 			}
 			else if ((state & DrawItemState.Disabled) == DrawItemState.Disabled)
 			{
-				graphics.FillRectangle(new SolidBrush(SystemColors.Control), bounds);
+				graphics.FillRectangle(SystemBrushes.Control, bounds);
 			}
 			else
 			{
-				graphics.FillRectangle(new SolidBrush(backColor), bounds);
+				using(SolidBrush backBrush = new SolidBrush(backColor))
+				{
+					graphics.FillRectangle(backBrush, bounds);
+				}
 			}
 
-			graphics.DrawString(sText, font, new SolidBrush(foreColor), bounds.X + 1, bounds.Y);
+			using(SolidBrush foreBrush = new SolidBrush(foreColor))
+			{
+				graphics.DrawString(sText, font, foreBrush, bounds.X + 1, bounds.Y);
+			}
 		}
 
 		private void CDbComboBox_SizeChanged(object sender, System.EventArgs e)
@@ -447,6 +461,7 @@ namespace Allador.Windows.Controls.Db
 						dropDownWidth = newWidth;
 					}
 				}
+				g.Dispose();
 				this.DropDownWidth = dropDownWidth;
 			}
 			catch(Exception exception)
@@ -566,9 +581,13 @@ namespace Allador.Windows.Controls.Db
 
 				if(currentItem != null)
 				{
-					// An empty selection is never reported as a change, even if the stored value
-					// is not null.
 					bIsModified = !m_DbValue.ValueEquals(currentItem.DbValue);                   
+				}
+				else
+				{
+					// An empty selection is a change where the stored value is not null, as
+					// UpdateData then writes null.
+					bIsModified = !m_DbValue.IsNull;
 				}
 			}
 			return bIsModified;

@@ -92,9 +92,9 @@ namespace Allador.Windows.Controls.Db
             {
                 DateTime? dt = null;
 
-                // Returns null whenever the DbValue rejects the text, so the parse runs only on
-                // text TestString accepted.
-                if (m_DbValue.TestString(tbDate.Text))
+                // Returns null for empty text and whenever the DbValue rejects the text, so the
+                // parse runs only on a date TestString accepted.
+                if (tbDate.Text.Length > 0 && m_DbValue.TestString(tbDate.Text))
                     dt = DateTime.Parse(tbDate.Text);
 
                 return dt;
@@ -353,6 +353,7 @@ namespace Allador.Windows.Controls.Db
                 this.OnSelectedDateChanged();
                 this.OnDateEdited();
             }
+            dlg.Dispose();
 
         }
 

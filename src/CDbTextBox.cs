@@ -290,6 +290,7 @@ namespace Allador.Windows.Controls.Db
 				if( dbCommand != null && dbCommand.Connection != null )
 				{
 					dbCommand.Connection.Close();
+					dbCommand.Dispose();
 				}
 			}
 
@@ -332,6 +333,13 @@ namespace Allador.Windows.Controls.Db
 				// example after a mouse click has placed the caret.
 				BeginInvoke( (Action) SelectAll );
 			}
+		}
+
+		protected override void OnEnabledChanged( EventArgs e )
+		{
+			// Enabled already holds the new value when the colours are chosen.
+			base.OnEnabledChanged( e );
+			SetColors();
 		}
 
 		public virtual void UpdateControl()

@@ -81,7 +81,7 @@ namespace Allador.Windows.Controls.Db
 			m_ctrlCalendar.MaxSelectionCount = 1;
 
 			// Draw the calendar onto the client area of the form.
-			Size = m_ctrlCalendar.Size;
+			ClientSize = m_ctrlCalendar.Size;
 
 			// SelectedDate has no setter, so the caller sets its Value before showing. Only a
 			// valid, non-null value preselects a date.

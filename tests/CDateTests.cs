@@ -80,6 +80,9 @@ namespace Allador.Windows.Controls.Db.Tests
 				Assert.Equal( control.NormalBackColor, control.Box.BackColor );
 				Assert.True( control.UpdateData() );
 				Assert.Equal( s_Day.AddDays( 1 ), value.Value );
+
+				control.Text = string.Empty;
+				Assert.Null( control.CurrentValueAsDate );
 			}
 		}
 

@@ -125,7 +125,7 @@ namespace Allador.Windows.Controls.Db.Tests
 				comboBox.UpdateControl();
 				Assert.Equal( -1, comboBox.SelectedIndex );
 				Assert.Equal( string.Empty, comboBox.CurrentValueAsString );
-				Assert.False( comboBox.IsModified() );
+				Assert.True( comboBox.IsModified() );
 
 				Assert.False( comboBox.ValidateControl() );
 				Assert.Equal( System.Drawing.Color.Red, comboBox.BackColor );
@@ -150,12 +150,14 @@ namespace Allador.Windows.Controls.Db.Tests
 			using( CTestHelper.Show( comboBox ) )
 			{
 				comboBox.QueryItems( CTestHelper.s_Factory, "SELECT id, CONCAT(name, REPEAT(' long text', 8)) FROM qi_items WHERE id = 1" );
-				comboBox.SelectedIndex = 0;
+				comboBox.DbValue = new CDbValueBase( "id", typeof( int ), true ) { Value = 1 };
+				comboBox.UpdateControl();
 				comboBox.PressDelete();
 				Assert.Equal( 0, comboBox.SelectedIndex );
 				comboBox.AllowDelete = true;
 				comboBox.PressDelete();
 				Assert.Equal( -1, comboBox.SelectedIndex );
+				Assert.True( comboBox.IsModified() );
 
 				comboBox.DropDownList();
 				Assert.True( comboBox.DropDownWidth > comboBox.Width );
